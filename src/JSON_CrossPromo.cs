@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.Networking;
 using System.Collections.Generic;
 using LitJson;
+using ALRORIOTools;
 
 
 /// <summary>

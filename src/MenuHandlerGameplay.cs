@@ -1,5 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
+using ALRORIOTools;
+using GameBase;
 
 /// <summary>
 /// This class handles the Gameplay menu.
