@@ -29,6 +29,7 @@ public class LevelHowTO : ALRORIOSingleton<LevelHowTO> {
         howTo.GetComponent<Text>().text = find + one + two + three;
         // Saved for GameHowToStart, which shows this text when the level opens.
         PlayerPrefs.SetString("SelectedLevelHowToText",find + one + two + three);
+        PlayerPrefs.SetString("SelectedLevelThumbName", arrayObj[1]);
 
     }
 }

@@ -164,8 +164,8 @@ public class JobTests
         Object.FindObjectOfType<LevelHowTO>().GetLevelsData();
         string howTo = "Find parking spot and park!\n\r\n\rOne star: 60 sec\n\rTwo stars: 45 sec\n\rThree stars: 30 sec\n\r";
         Assert.Equal(howTo, Named("HowToText").GetComponent<Text>().text);
-        Assert.Equal(new[] { "Level Map1", "Level Map1", howTo },
-            new[] { "SceneIndex", "SelectedLevelGameObjectName", "SelectedLevelHowToText" }.Select(PlayerPrefs.GetString));
+        Assert.Equal(new[] { "Level Map1", "Level Map1", howTo, "Map1" },
+            new[] { "SceneIndex", "SelectedLevelGameObjectName", "SelectedLevelHowToText", "SelectedLevelThumbName" }.Select(PlayerPrefs.GetString));
     }
 
     [Fact]
@@ -201,12 +201,13 @@ public class JobTests
     [Fact]
     public void HowToScreenPausesUntilResetTime()
     {
+        PlayerPrefs.SetString("SelectedLevelThumbName", "Map1");
         PlayerPrefs.SetString("SelectedLevelHowToText", "Park!");
         GameHowToStart howTo = Play<GameHowToStart>(1);
         AudioSource engine = Named("Player").GetComponent<AudioSource>();
         AudioSource music = Named("Music").GetComponent<AudioSource>();
         Assert.Equal((0f, false, true), (Time.timeScale, engine.enabled, music.enabled));
-        Assert.Equal("Park!", howTo.howTo.GetComponent<Text>().text);
+        Assert.Equal(("Map1", "Park!"), (howTo.levelThumb.GetComponent<Image>().sprite.name, howTo.howTo.GetComponent<Text>().text));
         GameManager.I.globalTimeScale = 0.5f;
         howTo.ResetTime();
         Assert.Equal((0.5f, true), (Time.timeScale, engine.enabled));
