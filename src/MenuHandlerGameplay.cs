@@ -183,9 +183,8 @@ public class MenuHandlerGameplay : MonoBehaviour
 	/// </summary>
 	public void EnableSound ()
     {
-        // A missing key reads as 0, so the first toggle with no stored value writes 1 and turns
-        // sound on.
-        if (PlayerPrefs.GetInt("PlayerVolume") == 0)
+        // A missing key reads as 1, as Start treats it as sound on, so the first toggle mutes.
+        if (PlayerPrefs.GetInt("PlayerVolume", 1) == 0)
         {
             PlayerPrefs.SetInt("PlayerVolume", 1);
             AudioListener.volume = 1;

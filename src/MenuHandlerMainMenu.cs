@@ -134,13 +134,15 @@ public class MenuHandlerMainMenu : MonoBehaviour
 	public void OptionsMenu ()
     {
         // The options and graphics panels never stay open together. Opening one closes the other
-        // and clears its flag, so the next toggle still matches what is on screen.
+        // and clears its flag, so the next toggle still matches what is on screen; the logo that the
+        // graphics panel hid comes back.
         if (!optionsMenuOn)
         {
             optionsMenu.SetActive(true);
             optionsMenuOn = true;
             graphicsMenu.SetActive(false);
             graphicsMenuOn = false;
+            logoTitle.SetActive(true);
         }
         else
         {

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class PickerHelper : MonoBehaviour
@@ -20,12 +21,13 @@ public class PickerHelper : MonoBehaviour
 
     public void SetColorToPrefs()
     {
-        // Sliders run 0–255, so scaling to 0–1 stores 128 as 0.502, with three decimals.
+        // Sliders run 0–255, so scaling to 0–1 stores 128 as 0.502, with three decimals and a
+        // decimal point in every locale, so the commas only separate the channels.
         float r = (1.0f / 255) * picker.sliderR.value;
         float g = (1.0f / 255) * picker.sliderG.value;
         float b = (1.0f / 255) * picker.sliderB.value;
         
-        string colorString = r.ToString("N3") + "," + g.ToString("N3") + "," + b.ToString("N3");
+        string colorString = r.ToString("N3", CultureInfo.InvariantCulture) + "," + g.ToString("N3", CultureInfo.InvariantCulture) + "," + b.ToString("N3", CultureInfo.InvariantCulture);
         Debug.Log(colorString);
         PlayerPrefs.SetString("current_color", colorString);
     }

@@ -240,7 +240,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static int GetInt(string key) => values.GetValueOrDefault(key) as int? ?? 0;
+        public static int GetInt(string key, int defaultValue = 0) => values.GetValueOrDefault(key) as int? ?? defaultValue;
         public static string GetString(string key) => values.GetValueOrDefault(key) as string ?? "";
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetString(string key, string value) { values[key] = value; }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -102,7 +103,7 @@ public class JobTests
         menu.GraphicsMenu();
         Assert.Equal((false, true, false), panels());
         menu.OptionsMenu();
-        Assert.Equal((true, false, false), panels());
+        Assert.Equal((true, false, true), panels());
         menu.GraphicsMenu();
         menu.GraphicsMenu();
         Assert.Equal((false, false, true), panels());
@@ -151,7 +152,10 @@ public class JobTests
         helper.ChangeTarget();
         Host.Run(0.2f);
         Assert.Equal(picked, Named("Car2").GetComponent<MeshRenderer>().materials[1].GetColor("_Color"));
+        CultureInfo locale = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         helper.SetColorToPrefs();
+        CultureInfo.CurrentCulture = locale;
         Assert.Equal("0.502,0.000,1.000", PlayerPrefs.GetString("current_color"));
     }
 
