@@ -57,7 +57,7 @@ public class MenuHandlerGameplay : MonoBehaviour
         // the manager's global time scale.
         if(GameObject.Find ("GameManagers") != null) 
 		{
-			Time.timeScale = ALRORIOSingleton<GameManager>.I.globalTimeScale;
+			Time.timeScale = GameManager.I.globalTimeScale;
 		}
 		else 
 		{
@@ -160,7 +160,7 @@ public class MenuHandlerGameplay : MonoBehaviour
             // level's speed.
             if (GameObject.Find("GameManagers") != null)
             {
-                Time.timeScale = ALRORIOSingleton<GameManager>.I.globalTimeScale;
+                Time.timeScale = GameManager.I.globalTimeScale;
             }
             else
             {
