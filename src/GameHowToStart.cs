@@ -28,11 +28,11 @@ public class GameHowToStart : MonoBehaviour {
 
         string getThumbName = PlayerPrefs.GetString("SelectedLevelThumbName");
 
-        Sprite thumb = Resources.Load<Sprite>("LevelImages/" + getThumbName.ToString());
+        Sprite thumb = Resources.Load<Sprite>("LevelImages/" + getThumbName);
         string howToStr = PlayerPrefs.GetString("SelectedLevelHowToText");
        
         levelThumb.GetComponent<Image>().sprite = thumb;
-        howTo.GetComponent<Text>().text = howToStr.ToString();
+        howTo.GetComponent<Text>().text = howToStr;
     }
 
     public void ResetTime()

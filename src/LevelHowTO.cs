@@ -18,7 +18,7 @@ public class LevelHowTO : ALRORIOSingleton<LevelHowTO> {
         // a space throws here.
         string[] arrayObj = tempSelect.Split(' ');
 
-        GameObject mapSelect = GameObject.Find(arrayObj[1].ToString());
+        GameObject mapSelect = GameObject.Find(arrayObj[1]);
         StarsManager stars = mapSelect.GetComponent<StarsManager>();
 
         string find = "Find parking spot and park!\n\r\n\r";
