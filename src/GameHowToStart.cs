@@ -14,11 +14,11 @@ public class GameHowToStart : MonoBehaviour {
     void Start ()
     {
         // Only active sources present at Start are found, so later ones keep playing.
-        AudioSource[] allAS = FindObjectsOfType<AudioSource>(); 
+        AudioSource[] allAudioSources = FindObjectsOfType<AudioSource>(); 
 
         Time.timeScale = 0f;         
 
-        foreach (AudioSource item in allAS)
+        foreach (AudioSource item in allAudioSources)
         {
             if (item.GetComponent<Soundtracks>() == null)
             {
@@ -26,9 +26,9 @@ public class GameHowToStart : MonoBehaviour {
             }
         }
 
-        string getThumbName = PlayerPrefs.GetString("SelectedLevelThumbName");
+        string thumbName = PlayerPrefs.GetString("SelectedLevelThumbName");
 
-        Sprite thumb = Resources.Load<Sprite>("LevelImages/" + getThumbName);
+        Sprite thumb = Resources.Load<Sprite>("LevelImages/" + thumbName);
         string howToStr = PlayerPrefs.GetString("SelectedLevelHowToText");
        
         levelThumb.GetComponent<Image>().sprite = thumb;
@@ -37,9 +37,9 @@ public class GameHowToStart : MonoBehaviour {
 
     public void ResetTime()
     {
-        AudioSource[] allAS = FindObjectsOfType<AudioSource>();
+        AudioSource[] allAudioSources = FindObjectsOfType<AudioSource>();
 
-        foreach (AudioSource item in allAS)
+        foreach (AudioSource item in allAudioSources)
         {
             if (item.GetComponent<Soundtracks>() == null)
             {

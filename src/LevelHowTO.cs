@@ -12,13 +12,13 @@ public class LevelHowTO : ALRORIOSingleton<LevelHowTO> {
     public void GetLevelsData()
     {
 
-        string tempSelect = PlayerPrefs.GetString("SelectedLevelGameObjectName");
+        string selectedLevelName = PlayerPrefs.GetString("SelectedLevelGameObjectName");
 
         // The saved name needs a space. For example, "Level Map3" finds "Map3", and a name without
         // a space throws here.
-        string[] arrayObj = tempSelect.Split(' ');
+        string[] nameParts = selectedLevelName.Split(' ');
 
-        GameObject mapSelect = GameObject.Find(arrayObj[1]);
+        GameObject mapSelect = GameObject.Find(nameParts[1]);
         StarsManager stars = mapSelect.GetComponent<StarsManager>();
 
         string find = "Find parking spot and park!\n\r\n\r";
@@ -29,7 +29,7 @@ public class LevelHowTO : ALRORIOSingleton<LevelHowTO> {
         howTo.GetComponent<Text>().text = find + one + two + three;
         // Saved for GameHowToStart, which shows this text when the level opens.
         PlayerPrefs.SetString("SelectedLevelHowToText",find + one + two + three);
-        PlayerPrefs.SetString("SelectedLevelThumbName", arrayObj[1]);
+        PlayerPrefs.SetString("SelectedLevelThumbName", nameParts[1]);
 
     }
 }

@@ -239,12 +239,12 @@ public class MenuHandlerMainMenu : MonoBehaviour
 	/// <summary>
 	/// Method that selects a scene depending on its name.
 	/// </summary>
-	public void SelectScene (string selectedLevelIndex) 
+	public void SelectScene (string selectedLevelName) 
 	{	
 		// The same string is stored under two keys. StartScene reads only "SceneIndex" and loads
 		// the scene by that name.
-		PlayerPrefs.SetString ("SceneIndex", selectedLevelIndex);
-		SetLevelStringName (selectedLevelIndex);
+		PlayerPrefs.SetString ("SceneIndex", selectedLevelName);
+		SetLevelStringName (selectedLevelName);
 	}
 
 	/// <summary>
